@@ -197,7 +197,7 @@ public class Player : MonoBehaviour {
                     enemyUnitCount++;
                 } 
 
-                else if (_handler.standing == Unit.Standing.Player) 
+                else if (_handler.standing == Unit.Standing.Friendly) 
                 {
                     playerUnitsTotalPos += _handler.transform.position;
                     playerUnitCount++;

@@ -157,10 +157,10 @@ public class LevelManager_Level_1 : MonoBehaviour {
 
     public void ApplySettings()
     {
-        
+        settingsInterface.GetComponent<Settings>().Apply();
     }
     public void RevertSettings()
     {
-        
+        settingsInterface.GetComponent<Settings>().Revert();
     }
 }

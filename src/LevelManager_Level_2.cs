@@ -144,10 +144,10 @@ public class LevelManager_Level_2 : MonoBehaviour {
 
     public void ApplySettings()
     {
-        
+        settingsInterface.GetComponent<Settings>().Apply();
     }
     public void RevertSettings()
     {
-        
+        settingsInterface.GetComponent<Settings>().Revert();
     }
 }

@@ -162,11 +162,11 @@ public class levelSelect_Controller : MonoBehaviour {
 
     //Settings
     public void ApplySettings() {
-
+        settingsInterface.GetComponent<Settings>().Apply();
     }
 
     public void RevertSettings() {
-
+        settingsInterface.GetComponent<Settings>().Revert();
     }
 
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics and navigation, plainly: every collider is an
 // axis-aligned box at its object's position, bodies fall and stop where they touch, agents walk
 // straight to their destination.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -25,8 +26,14 @@ namespace UnityEngine
         Vector3 movedThisFrame;
         int frame;
 
+        // A motion that is not finite is refused, as the engine refuses such a position.
         public void Move(Vector3 motion)
         {
+            if (float.IsNaN(motion.x + motion.y + motion.z) || float.IsInfinity(motion.x + motion.y + motion.z))
+            {
+                Console.Error.WriteLine(name + ": CharacterController.Move refused " + motion);
+                return;
+            }
             var touched = new List<ContactPoint>();
             Vector3 moved = Physics.Sweep(this, motion, touched);
             transform.position += moved;
@@ -96,9 +103,17 @@ namespace UnityEngine
 
         static bool LayersCollide(int a, int b) { return !ignored.Contains(System.Math.Min(a, b) * 64 + System.Math.Max(a, b)); }
 
+        static Collider[] colliders;
+        static int collidersFrame = -1, collidersCount;
+
         static IEnumerable<Collider> Solid()
         {
-            return Engine.components.OfType<Collider>().Where(c => !c.isTrigger && c.gameObject.activeInHierarchy).ToArray();
+            if (collidersFrame != Engine.frameCount || collidersCount != Engine.components.Count)
+            {
+                colliders = Engine.components.OfType<Collider>().Where(c => !c.isTrigger).ToArray();
+                collidersFrame = Engine.frameCount; collidersCount = Engine.components.Count;
+            }
+            return colliders.Where(c => !c.dead && c.gameObject.activeInHierarchy);
         }
 
         static bool Overlap(Vector3 aMin, Vector3 aMax, Vector3 bMin, Vector3 bMax)
@@ -217,7 +232,7 @@ namespace UnityEngine
 
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f;
+        public float speed = 3.5f, stoppingDistance;
         Vector3 destination;
         bool hasPath, stopped;
 
@@ -230,10 +245,13 @@ namespace UnityEngine
 
         internal void Walk()
         {
-            if (!isActiveAndEnabled || stopped || !hasPath) return;
             Vector3 gap = Flat(destination - transform.position);
+            if (!isActiveAndEnabled || stopped || !hasPath || gap.magnitude <= stoppingDistance) return;
             float step = speed * Time.deltaTime;
-            transform.position += gap.magnitude <= step ? gap : gap.normalized * step;
+            Vector3 motion = gap.magnitude <= step ? gap : gap.normalized * step;
+            // A character is walked through its controller, so it stops at what it bumps into.
+            var cc = GetComponent<CharacterController>();
+            if (cc != null) cc.Move(motion); else transform.position += motion;
         }
     }
 

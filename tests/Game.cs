@@ -1,0 +1,30 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game as `dotnet run --project example` does, with saved values of its own, and plays
+// it through the host's commands.
+public static class Game
+{
+    public static void Start(string saved = "", bool clearSaves = false)
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, saved);
+        Host.Boot(file, clearSaves);
+    }
+
+    public static string Run(string commands) { return Host.Run(commands); }
+    public static T Get<T>(string name) { return Engine.objects.First(g => g.name == name).GetComponent<T>(); }
+    public static Transform At(string name) { return Get<Transform>(name); }
+    public static bool Active(string name) { return Engine.objects.First(g => g.name == name).activeInHierarchy; }
+
+    // Plays level n from the map.
+    public static void Level(int n, string saved = "level\ti\t1\n")
+    {
+        Start(saved);
+        Run("frames 1; mouse Level " + n + "; press Mouse0; click Play; frames 3");
+    }
+}

@@ -42,8 +42,9 @@ public static class Scenes
         return g;
     }
 
-    // The pause menu, the quit prompt and the settings panel, wired to the scene's manager.
-    static void Menus(GameObject canvas, MonoBehaviour manager, string quit)
+    // The pause menu, the quit prompt and the settings panel, wired to the scene's manager, which
+    // is made after them so that Settings starts before the manager hides it.
+    static void Menus(GameObject canvas, string quit, Func<MonoBehaviour> add)
     {
         var settings = Obj("Settings Panel", canvas.transform, 0, 0, 0);
         var s = Add<Settings>(settings);
@@ -66,20 +67,20 @@ public static class Scenes
         Wire(s.fullscreenUI.onValueChanged, s, "GetFullscreen");
         s.resolutionsUI = Add<Dropdown>(Obj("Resolution Dropdown", settings.transform, 0, 0, 0));
         Wire(s.resolutionsUI.onValueChanged, s, "GetResolution");
-        Button(settings, "Apply", manager, "ApplySettings");
-        Button(settings, "Revert", manager, "RevertSettings");
-        Button(settings, "Back", manager, "CloseSettingsMenu");
-
         var pause = Obj("Pause Panel", canvas.transform, 0, 0, 0);
-        Button(pause, "Resume", manager, "ClosePauseMenu");
-        Button(pause, "Settings", manager, "OpenSettingsMenu");
-        Button(pause, "Quit", manager, "PromptQuit");
         var prompt = Obj("Quit Prompt", canvas.transform, 0, 0, 0);
-        Button(prompt, "Yes", manager, quit);
-        Button(prompt, "No", manager, "ClosePromptQuit");
 
+        MonoBehaviour m = add();
+        Button(settings, "Apply", m, "ApplySettings");
+        Button(settings, "Revert", m, "RevertSettings");
+        Button(settings, "Back", m, "CloseSettingsMenu");
+        Button(pause, "Resume", m, "ClosePauseMenu");
+        Button(pause, "Settings", m, "OpenSettingsMenu");
+        Button(pause, "Quit", m, "PromptQuit");
+        Button(prompt, "Yes", m, quit);
+        Button(prompt, "No", m, "ClosePromptQuit");
         foreach (var f in new[] { "pauseInterface", "settingsInterface", "promptQuitUI" })
-            manager.GetType().GetField(f).SetValue(manager, f == "pauseInterface" ? pause : f == "settingsInterface" ? settings : prompt);
+            m.GetType().GetField(f).SetValue(m, f == "pauseInterface" ? pause : f == "settingsInterface" ? settings : prompt);
     }
 
     static void Ground()
@@ -117,7 +118,7 @@ public static class Scenes
         lm.playButtonUI = Button(panel, "Play", lm, "PlayLevel");
         lm.previousButtonUI = Button(panel, "Prev", lm, "PreviousLevel");
         lm.nextButtonUI = Button(panel, "Next", lm, "NextLevel");
-        Menus(canvas, ctl, "QuitGame");
+        Menus(canvas, "QuitGame", () => ctl);
 
         Sound("Music", true);
         var sheet = Obj("Sprite Sheet", null, 0, 0, -60);
@@ -169,7 +170,9 @@ public static class Scenes
         Add<AudioSource>(p.hitSound);
         var recruit = Soldier("Recruit", holder, 0, 1, 0, Unit.Standing.Friendly, Weapon.WeaponType.Range, p, false, false).gameObject;
 
+        // The player's view looks along -forward, so the player is turned to face the fort.
         var player = Obj("Player", null, 0, 0, -30);
+        player.transform.localRotation = Quaternion.Euler(0, 180, 0);
         var arm = Obj("Camera Arm", player.transform, 0, 15, 15);
         arm.transform.LookAt(player.transform.position);
         var cam = Obj("Main Camera", arm.transform, 0, 0, 0);
@@ -199,10 +202,12 @@ public static class Scenes
         Vision(Soldier("Guard", guard, 0, 1, fort + 6, Unit.Standing.Enemy, Weapon.WeaponType.Melee, p, false, false));
         Soldier("Archer", guard, 8, 5, fort + 6, Unit.Standing.Enemy, Weapon.WeaponType.Range, p, false, true);
 
+        Soldier("Villager", Obj("Neutral Units", null, 0, 0, 0), 12, 1, -20, Unit.Standing.Neutral, Weapon.WeaponType.Melee, p, false, false);
+
         var wallSound = Obj("Wall Sound", null, 0, 4, fort);
         Add<AudioSource>(wallSound);
         var pillars = new[] { Block("Pillar L", -5, 1, fort, 1, 2, 1, 5, p), Block("Pillar R", 5, 1, fort, 1, 2, 1, 5, p) };
-        var wall = Block("Wall", 0, 4, fort, 12, 4, 1, 40, p);
+        var wall = Block("Wall", 0, 4, fort, 12, 4, 1, 100, p);
         wall.foundations = pillars; wall.destroyThreshold = 1; wall.structure = true; wall.size = 12; wall.destroySound = wallSound; wall.mass = 20;
         Add<NavMeshObstacle>(wall.gameObject, o => o.carving = true);
         Block("Tower", 8, 2, fort + 6, 3, 4, 3, 10, p);
@@ -214,8 +219,7 @@ public static class Scenes
         var text = Add<Text>(Obj("Status Text", canvas.transform, 0, 0, 0));
         Add<UnitRegenSlider>(Add<Slider>(Obj("Regen Slider", canvas.transform, 0, 0, 0)).gameObject);
         var manager = Obj("Level Manager", null, 0, 0, 0);
-        MonoBehaviour lm = level == 1 ? (MonoBehaviour)Add<LevelManager_Level_1>(manager, m => m.text = text) : Add<LevelManager_Level_2>(manager, m => m.text = text);
-        Menus(canvas, lm, "Quitlevel");
+        Menus(canvas, "Quitlevel", () => level == 1 ? (MonoBehaviour)Add<LevelManager_Level_1>(manager, m => m.text = text) : Add<LevelManager_Level_2>(manager, m => m.text = text));
         Sound("Music", true);
         Sound("Battle Sound", false);
         pl.changeArcSound = Add<AudioSource>(Obj("Change Arc Sound", null, 0, 0, 0));

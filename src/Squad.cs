@@ -25,8 +25,9 @@ public class Squad : MonoBehaviour {
         // Requires a first child with a direct child named "Vision" holding a Vision component.
         squadLeaderVision = transform.GetChild(0).FindChild("Vision").GetComponent<Vision>();
 
-        //this static prevents any unecessary droning and only runs once instead of every squad, applies list of squads to every squad (could change which attribute is being assigned)
-        if (!squadsCounted)
+        //this static prevents any unecessary droning and only runs once per scene instead of every squad, applies list of squads to every squad (could change which attribute is being assigned)
+        // A list that lacks this squad was collected in a scene before, so it is collected again.
+        if (!squadsCounted || System.Array.IndexOf(allSquads, this) < 0)
         {
             // Collects every Squad under "Enemy Units"; squads elsewhere are not listed.
             allSquads = GameObject.Find("Enemy Units").transform.GetComponentsInChildren<Squad>();

@@ -232,8 +232,11 @@ public class Unit : GameObj
         }
 
         // Dividing by the key count averages the directions. With two keys, (a+b)/2 gives a
-        // diagonal shorter than one key; with no keys the result is 0/0, so the move receives NaN.
-        cc.Move((commanderMoveVect / moveDirections) * deltaTimeMoveSpeed);
+        // diagonal shorter than one key; with no keys held there is nothing to move.
+        if (moveDirections > 0)
+        {
+            cc.Move((commanderMoveVect / moveDirections) * deltaTimeMoveSpeed);
+        }
     }
 
     void FriendlyMovement()

@@ -17,7 +17,7 @@ public static class Game
     }
 
     public static string Run(string commands) { return Host.Run(commands); }
-    public static T Get<T>(string name) { return Engine.objects.First(g => g.name == name).GetComponent<T>(); }
+    public static T Get<T>(string name) { return (GameObject.Find(name) ?? Engine.objects.First(g => g.name == name)).GetComponent<T>(); }
     public static Transform At(string name) { return Get<Transform>(name); }
     public static bool Active(string name) { return Engine.objects.First(g => g.name == name).activeInHierarchy; }
 
@@ -27,4 +27,11 @@ public static class Game
         Start(saved);
         Run("frames 1; mouse Level " + n + "; press Mouse0; click Play; frames 3");
     }
+}
+
+public static class Units
+{
+    public static Unit Unit(string name) { return Game.Get<Unit>(name); }
+    public static Color Colour(string unit) { return Game.At(unit).FindChild("soldier").GetChild(1).GetComponent<SkinnedMeshRenderer>().material.color; }
+    public static int Count(string name) { return Engine.objects.Count(g => g.name == name && g.activeInHierarchy); }
 }

@@ -4,6 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using UnityStandardAssets.Effects;
 
 public static class Scenes
 {
@@ -168,6 +169,11 @@ public static class Scenes
         Add<ParticleSystem>(p.hitParticle);
         p.hitSound = Obj("Hit Sound", holder.transform, 0, 0, 0);
         Add<AudioSource>(p.hitSound);
+        var explosion = Obj("Explosion", holder.transform, 0, 0, 0);
+        Add<ParticleSystem>(explosion);
+        Add<ParticleSystem>(Obj("Sparks", explosion.transform, 0, 0, 0));
+        Add<ParticleSystemMultiplier>(explosion, m => m.multiplier = 0.8f);
+        Add<ExplosionPhysicsForce>(explosion);
         var recruit = Soldier("Recruit", holder, 0, 1, 0, Unit.Standing.Friendly, Weapon.WeaponType.Range, p, false, false).gameObject;
 
         // The player's view looks along -forward, so the player is turned to face the fort.
@@ -212,7 +218,16 @@ public static class Scenes
         Add<NavMeshObstacle>(wall.gameObject, o => o.carving = true);
         Block("Tower", 8, 2, fort + 6, 3, 4, 3, 10, p);
         for (int i = 0; i < 12; i++) Block("Bush " + (i + 1), -12 + 2 * (i % 4), 0.5f, -12 + 2 * (i / 4), 1, 1, 1, 0, p);
-        Add<Explosive>(Block("Barrel", -4, 0.5f, -6, 1, 1, 1, 0, p).gameObject, e => { e.damage = 20; e.radius = 8; });
+        var barrel = Block("Barrel", -4, 0.5f, -6, 1, 1, 1, 0, p);
+        barrel.hitParticle = explosion;
+        Add<Explosive>(barrel.gameObject, e => { e.damage = 20; e.radius = 8; });
+        var fire = Obj("Fire", null, -8, 0, fort + 4);
+        Add<ExtinguishableParticleSystem>(fire);
+        Add<ParticleSystem>(Obj("Flames", fire.transform, 0, 0, 0));
+        Add<FireLight>(Add<Light>(Obj("Fire Light", fire.transform, 0, 1, 0)).gameObject);
+        var smoke = Obj("Smoke", null, -8, 2, fort + 4);
+        Add<AudioSource>(smoke);
+        Add<SmokeParticles>(smoke, m => m.extinguishSounds = new[] { new AudioClip { name = "Hiss 1" }, new AudioClip { name = "Hiss 2" }, new AudioClip { name = "Hiss 3" } });
 
         var canvas = Obj("Canvas", null, 0, 0, 0);
         Add<Canvas>(canvas);

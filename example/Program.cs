@@ -15,7 +15,10 @@ public static class Host
         Boot("game.prefs", args.Contains("--clear-saves"));
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
-            Console.Write(Run(line));
+        {
+            try { Console.Write(Run(line)); }
+            catch (Exception e) { Console.WriteLine("can't do that: " + e.Message); }
+        }
     }
 
     public static void Boot(string prefsFile, bool clear)

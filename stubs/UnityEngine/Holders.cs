@@ -17,7 +17,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material _material;
-        public bool enabled = true;
         public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
         // Each copy gets its own material.
         internal override Component Copy() { var c = (Renderer)base.Copy(); if (_material != null) c._material = new Material(_material); return c; }

@@ -33,5 +33,4 @@ public static class Units
 {
     public static Unit Unit(string name) { return Game.Get<Unit>(name); }
     public static Color Colour(string unit) { return Game.At(unit).FindChild("soldier").GetChild(1).GetComponent<SkinnedMeshRenderer>().material.color; }
-    public static int Count(string name) { return Engine.objects.Count(g => g.name == name && g.activeInHierarchy); }
 }

@@ -74,7 +74,7 @@ public static class Host
     static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name); }
 
     // Active objects first, then any of that name.
-    static GameObject Find(string name) { return GameObject.Find(name) ?? Engine.objects.FirstOrDefault(g => g.name == name); }
+    public static GameObject Find(string name) { return GameObject.Find(name) ?? Engine.objects.FirstOrDefault(g => g.name == name); }
 
     static void Set(string name, string value)
     {

@@ -80,8 +80,9 @@ public static class Scenes
         Button(pause, "Quit", m, "PromptQuit");
         Button(prompt, "Yes", m, quit);
         Button(prompt, "No", m, "ClosePromptQuit");
-        foreach (var f in new[] { "pauseInterface", "settingsInterface", "promptQuitUI" })
-            m.GetType().GetField(f).SetValue(m, f == "pauseInterface" ? pause : f == "settingsInterface" ? settings : prompt);
+        m.GetType().GetField("pauseInterface").SetValue(m, pause);
+        m.GetType().GetField("settingsInterface").SetValue(m, settings);
+        m.GetType().GetField("promptQuitUI").SetValue(m, prompt);
     }
 
     static void Ground()

@@ -17,9 +17,9 @@ public static class Game
     }
 
     public static string Run(string commands) { return Host.Run(commands); }
-    public static T Get<T>(string name) { return (GameObject.Find(name) ?? Engine.objects.First(g => g.name == name)).GetComponent<T>(); }
+    public static T Get<T>(string name) { return Host.Find(name).GetComponent<T>(); }
     public static Transform At(string name) { return Get<Transform>(name); }
-    public static bool Active(string name) { return Engine.objects.First(g => g.name == name).activeInHierarchy; }
+    public static bool Active(string name) { return Host.Find(name).activeInHierarchy; }
 
     // Plays level n from the map.
     public static void Level(int n, string saved = "level\ti\t1\n")

@@ -179,8 +179,7 @@ namespace UnityEngine
             }
 
             var triggers = Engine.components.OfType<Collider>().Where(c => c.isTrigger && c.gameObject.activeInHierarchy).ToArray();
-            var movers = Engine.components.OfType<Collider>().Where(c => !c.isTrigger && c.gameObject.activeInHierarchy
-                && (c is CharacterController || c.GetComponent<Rigidbody>() != null)).ToArray();
+            var movers = Solid().Where(c => c is CharacterController || c.GetComponent<Rigidbody>() != null).ToArray();
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             foreach (var t in triggers)
                 foreach (var m in movers.Where(m => m.gameObject != t.gameObject && Overlap(m.min, m.max, t.min, t.max)))

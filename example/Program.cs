@@ -109,8 +109,10 @@ public static class Host
                 o.Append(" " + f.Name + "=" + (a != null ? "[" + string.Join(", ", a.Cast<object>()) + "]" : v));
             }
             if (c is Renderer) o.Append(" color=" + ((Renderer)c).material.color);
-            if (c is Slider) o.Append(" value=" + ((Slider)c).value);
+            if (c is Slider) o.Append(" value=" + ((Slider)c).value + " maxValue=" + ((Slider)c).maxValue);
             o.AppendLine();
         }
+        foreach (var r in g.transform.GetComponentsInChildren<Renderer>().Where(r => r.gameObject != g))
+            o.AppendLine("  " + r.transform.parent.name + " > " + r.name + " color=" + r.material.color);
     }
 }

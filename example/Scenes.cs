@@ -8,11 +8,13 @@ using UnityStandardAssets.Effects;
 
 public static class Scenes
 {
+    // A scene file holds local poses: a child is placed and turned as its parent is.
     static GameObject Obj(string name, Transform parent, float x, float y, float z, int layer = 0)
     {
         var g = new GameObject(name) { layer = layer };
         g.transform.parent = parent;
         g.transform.localPosition = new Vector3(x, y, z);
+        g.transform.localRotation = Quaternion.identity;
         return g;
     }
 
@@ -134,7 +136,8 @@ public static class Scenes
         var g = Obj("Level " + n, null, x, 1, 20);
         Box<Collider>(g, 4, 2, 4);
         Add<MeshRenderer>(g);
-        Obj("Viewpoint", g.transform, 0, 14, -14).transform.localRotation = Quaternion.Euler(45, 0, 0);
+        // Level, as the roaming controller keeps it; its camera child carries the pitch.
+        Obj("Viewpoint", g.transform, 0, 14, -14);
         return Add<Level>(g, l =>
         {
             l.level = n; l.sprite = new Sprite { name = "Level " + n + " image" }; l.description = description;

@@ -13,6 +13,8 @@ public class BattleTests
         Level(1);
         Transform player = At("Player"), arm = At("Camera Arm");
         Run("mouse 960 540; frames 80");
+        // The middle of the view lands on the ground by the squad.
+        Assert.InRange(Vector3.Distance(Get<Player>("Player").mouseOverPoint, new Vector3(0, 0, -30)), 0, 3);
         Assert.Equal(0, player.position.x, 1);
         Assert.Equal(-30, player.position.z, 1);
         Run("mouse 1920 540; frames 80");
@@ -68,7 +70,7 @@ public class BattleTests
     {
         Level(1);
         var line = At("Soldier 1").FindChild("Weapon").GetComponent<LineRenderer>();
-        Run("mouse Wall; hold Mouse0; frames 10");
+        Run("mouse Barrel; hold Mouse0; frames 10");
         float early = line.endWidth;
         Run("frames 10");
         Assert.InRange(early, 0.1, line.endWidth - 0.1);

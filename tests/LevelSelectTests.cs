@@ -46,6 +46,8 @@ public class LevelSelectTests
         Start();
         Run("frames 1; mouse Level 2; press Mouse0; frames 30");
         Assert.InRange(Vector3.Distance(At("Controller").position, At("Level 2").GetChild(0).position), 0, 5);
+        Vector3 seen = Camera.main.WorldToScreenPoint(At("Level 2").position);
+        Assert.True(seen.z > 0 && seen.x > 0 && seen.x < Screen.width && seen.y > 0 && seen.y < Screen.height, "marker off screen at " + seen);
         Assert.Contains("text Level Description: You have not progressed this far into the story", Run("show"));
         Assert.Equal("Level 2 image", Get<Image>("Level Image").sprite.name);
         Assert.Contains("Play can't be clicked", Run("click Play"));

@@ -31,9 +31,8 @@ public class Explosive : MonoBehaviour {
                 if(on.GetComponent<GameObj>() != null && on.gameObject.layer != 9)
                 {
                     GameObj obj = on.GetComponent<GameObj>();
-                    // Knockback scales with damage, so a far target is pushed harder than a near
-                    // one.
-                    obj.Damage(damage, (obj.transform.position - transform.position) * damage);
+                    // Knockback scales with damage and points away from the blast.
+                    obj.Damage(damage, (obj.transform.position - transform.position).normalized * damage);
                     
                 }
             }

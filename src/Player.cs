@@ -163,7 +163,7 @@ public class Player : MonoBehaviour {
 
         //Increase the distance from the player based on scrolling the wheel.
         if (cam.localPosition.z < maxZoom && cam.localPosition.y < maxZoom && cam.localPosition.z > minZoom && cam.localPosition.y > minZoom) {
-            cam.localPosition = Vector3.Lerp (cam.localPosition, cam.localPosition + new Vector3(0, Input.mouseScrollDelta.y * -zoomSensitivity, Input.mouseScrollDelta.y * -zoomSensitivity * Settings.sensitivity), camSmoothing);
+            cam.localPosition = Vector3.Lerp (cam.localPosition, cam.localPosition + new Vector3(0, Input.mouseScrollDelta.y * -zoomSensitivity * Settings.sensitivity, Input.mouseScrollDelta.y * -zoomSensitivity * Settings.sensitivity), camSmoothing);
         }
         else if (cam.localPosition.z >= maxZoom && cam.localPosition.y >= maxZoom)
 		{
@@ -206,7 +206,13 @@ public class Player : MonoBehaviour {
 		}
 
         //If unitCount is 0, avoid divide by 0 error
-		playerUnitsPos = playerUnitsTotalPos / playerUnitCount;
+		if (playerUnitCount > 0) {
+			playerUnitsPos = playerUnitsTotalPos / playerUnitCount;
+		}
+        else
+        {
+            playerUnitsPos = playerUnits.position;
+        }
 		if (enemyUnitCount > 0) {
 			enemyUnitsPos = enemyUnitsTotalPos / enemyUnitCount;
 		} 

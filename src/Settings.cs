@@ -235,9 +235,9 @@ public class Settings : MonoBehaviour {
     //This also could be automated I think using transform.getchild.getcomponent().setvalue or something, but like I said currently I don't care due to tooltip toggle
     private void SetUIValues()
     {
-        // The dropdown and toggle always reset to the first option and on, whatever was saved.
+        // The dropdown always resets to the first option, whatever was saved.
         resolutionsUI.value = 0;
-        fullscreenUI.isOn = true;
+        fullscreenUI.isOn = fullScreen;
 
         fovUI.value = fov;
         fovText.text = fov.ToString();

@@ -47,9 +47,11 @@ public class Unit : GameObj
     {
         _transform = transform;
         _unit = GetComponent<Unit>();
-        // Requires a "soldier" child with at least two children, so it fails before the null check
-        // below can run.
-        _smr = transform.FindChild("soldier").GetChild(1).GetComponent<SkinnedMeshRenderer>();
+        // The body is the second child of the "soldier" model; a unit without one keeps no body.
+        if (transform.FindChild("soldier") != null && transform.FindChild("soldier").childCount > 1)
+        {
+            _smr = transform.FindChild("soldier").GetChild(1).GetComponent<SkinnedMeshRenderer>();
+        }
         cc = GetComponent<CharacterController>();
         _nma = GetComponent<NavMeshAgent>();
         if (transform.parent.GetComponent<Squad>() != null)
@@ -242,8 +244,8 @@ public class Unit : GameObj
     void FriendlyMovement()
     {
         // Within 2.5 units a follower steps straight away from the commander at moveSpeed, so
-        // followers spread out.
-        if (distanceFromCommander < 2.5)
+        // followers spread out. The distance is 0 until Update first measures it.
+        if (distanceFromCommander < 2.5 && distanceFromCommander > 0)
         {
             _nma.Stop();
             cc.Move(((-(commanderUnit.position - _transform.position)) / distanceFromCommander) * moveSpeed * Time.deltaTime);
@@ -303,7 +305,7 @@ public class Unit : GameObj
                         weapon.Attack(_unit);
                 }
                 // Too close: back away. Between min and max the unit holds position and fires.
-                if (distanceFromCommander < minAttackDistance)
+                if (distanceFromCommander < minAttackDistance && distanceFromCommander > 0)
                 {
                     _nma.Stop();
                     cc.Move(((-(commanderUnit.position - _transform.position)) / distanceFromCommander) * moveSpeed * Time.deltaTime);
@@ -385,6 +387,11 @@ public class Unit : GameObj
 
     void SetColors()
     {
+        // A unit without a model has no body to colour.
+        if (_smr == null)
+        {
+            return;
+        }
         if (standing == Standing.Friendly)
         {
             _smr.material.color = Color.green;

@@ -21,8 +21,10 @@ public class BattleTests
         Assert.Equal(4.8, player.position.x, 1);
         Run("hold Mouse2; mouse 2020 540; frames 1; release Mouse2");
         Assert.Equal(-0.5, player.forward.x, 2);
-        Run("scroll 1");
-        Assert.Equal(14.8, arm.localPosition.y, 2);
+        Run("press Escape; click Settings; set Sensitivity Slider 0.5; click Apply; press Escape; press Escape; scroll 1");
+        // Height and depth zoom alike, by the sensitivity.
+        Assert.Equal(14.9, arm.localPosition.y, 2);
+        Assert.Equal(14.9, arm.localPosition.z, 2);
         for (int i = 0; i < 100; i++) Run("scroll 3");
         Assert.InRange(arm.localPosition.y, 4, 6);
         Run("press R; frames 1");
@@ -33,11 +35,16 @@ public class BattleTests
     [Fact]
     public void J10_WasdMovesTheCommanderRelativeToTheCamera_IdleItStays()
     {
+        System.IO.TextWriter stderr = System.Console.Error, errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
         Level(1);
         Transform c = At("Soldier 1");
         Vector3 start = c.position;
         Run("frames 20");
+        System.Console.SetError(stderr);
         Assert.Equal(start, c.position);
+        // No unit, commander or follower, asks its controller for a move that is not a number.
+        Assert.Equal("", errors.ToString());
         Run("hold W; frames 10; release W");
         Assert.Equal(start.z + 1.2, c.position.z, 2);
         Run("hold A; frames 10; release A");

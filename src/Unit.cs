@@ -47,11 +47,6 @@ public class Unit : GameObj
     {
         _transform = transform;
         _unit = GetComponent<Unit>();
-        // The body is the second child of the "soldier" model; a unit without one keeps no body.
-        if (transform.FindChild("soldier") != null && transform.FindChild("soldier").childCount > 1)
-        {
-            _smr = transform.FindChild("soldier").GetChild(1).GetComponent<SkinnedMeshRenderer>();
-        }
         cc = GetComponent<CharacterController>();
         _nma = GetComponent<NavMeshAgent>();
         if (transform.parent.GetComponent<Squad>() != null)
@@ -62,6 +57,11 @@ public class Unit : GameObj
         if (transform.FindChild("soldier") != null)
         {
             anim = transform.FindChild("soldier").GetComponent<Animator>();
+            // The body is the model's second child; a unit without one keeps no body.
+            if (transform.FindChild("soldier").childCount > 1)
+            {
+                _smr = transform.FindChild("soldier").GetChild(1).GetComponent<SkinnedMeshRenderer>();
+            }
         }
         else
         {

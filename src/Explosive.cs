@@ -25,12 +25,12 @@ public class Explosive : MonoBehaviour {
             EZCameraShake.CameraShaker.Instance.ShakeOnce(5f, 5f, 0.0f, 4f);
 
             Collider[] colliders = Physics.OverlapSphere(transform.position, radius);
-            foreach (Collider on in colliders)
+            foreach (Collider col in colliders)
             {
                 // Layer 9 objects are excluded, so the blast never damages them.
-                if(on.GetComponent<GameObj>() != null && on.gameObject.layer != 9)
+                if(col.GetComponent<GameObj>() != null && col.gameObject.layer != 9)
                 {
-                    GameObj obj = on.GetComponent<GameObj>();
+                    GameObj obj = col.GetComponent<GameObj>();
                     // Knockback scales with damage and points away from the blast.
                     obj.Damage(damage, (obj.transform.position - transform.position).normalized * damage);
                     

@@ -19,18 +19,18 @@ public class Projectile : MonoBehaviour
     {
         if (col.gameObject.GetComponent<GameObj>())
         {
-            GameObj gameObject = col.gameObject.GetComponent<GameObj>();
-            gameObject.playHitEffect(col.contacts[0].point, col.contacts[0].normal);
+            GameObj gameObj = col.gameObject.GetComponent<GameObj>();
+            gameObj.playHitEffect(col.contacts[0].point, col.contacts[0].normal);
             // Layer 9 targets take damage from any shot; other targets are hurt only by layer 8
             // shots.
             if (col.gameObject.layer == 9)
             {
-                gameObject.Damage(damage, GetComponent<Rigidbody>().velocity);
+                gameObj.Damage(damage, GetComponent<Rigidbody>().velocity);
                 EZCameraShake.CameraShaker.Instance.ShakeOnce(1f, 1f, 0.0f, 1f);
             }
-            else if (col.gameObject.layer != 9 && this.gameObject.layer == 8)
+            else if (col.gameObject.layer != 9 && gameObject.layer == 8)
             {
-                gameObject.Damage(damage, GetComponent<Rigidbody>().velocity);
+                gameObj.Damage(damage, GetComponent<Rigidbody>().velocity);
                 EZCameraShake.CameraShaker.Instance.ShakeOnce(1f, 1f, 0.0f, 1f);
             }
         }

@@ -63,15 +63,15 @@ public class GameObj : MonoBehaviour
         // 0 and any foundations listed, it collapses on the first frame.
         if (foundations.Length > 0)
         {
-            int foundationsImmuneTo = 0;
+            int foundationsDestroyed = 0;
             foreach (GameObj g in foundations)
             {
                 if (g.destroyed)
                 {
-                    foundationsImmuneTo += 1;
+                    foundationsDestroyed += 1;
                 }
             }
-            if (foundationsImmuneTo >= destroyThreshold)
+            if (foundationsDestroyed >= destroyThreshold)
             {
                 // Called every frame after collapse, but Destroy returns early once destroyed is
                 // set.

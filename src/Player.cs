@@ -187,19 +187,19 @@ public class Player : MonoBehaviour {
 		playerUnitCount = 0;
 
         //Look at every unit, determine team, tally positions
-		foreach (Unit _handler in FindObjectsOfType (typeof(Unit))) {
-            if (!_handler.destroyed)
+		foreach (Unit unit in FindObjectsOfType (typeof(Unit))) {
+            if (!unit.destroyed)
             {
                 // Units marked destroyed are skipped so they no longer count toward win or loss.
-                if (_handler.standing == Unit.Standing.Enemy && !_handler.destroyed) 
+                if (unit.standing == Unit.Standing.Enemy && !unit.destroyed) 
                 {
-                    enemyUnitsTotalPos += _handler.transform.position;
+                    enemyUnitsTotalPos += unit.transform.position;
                     enemyUnitCount++;
                 } 
 
-                else if (_handler.standing == Unit.Standing.Friendly) 
+                else if (unit.standing == Unit.Standing.Friendly) 
                 {
-                    playerUnitsTotalPos += _handler.transform.position;
+                    playerUnitsTotalPos += unit.transform.position;
                     playerUnitCount++;
                 }
             }

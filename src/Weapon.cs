@@ -118,7 +118,7 @@ public class Weapon : MonoBehaviour
             RenderArc();
             // The preview line widens as reload progresses, showing the commander's readiness.
             if(time/reloadTime < 1)
-                _lineRenderer.SetWidth(0.0f, ((float)time / reloadTime));
+                _lineRenderer.SetWidth(0.0f, (time / reloadTime));
         }
         else
         {
@@ -229,12 +229,11 @@ public class Weapon : MonoBehaviour
 
         flatTargetDistanceVect.y = 0f;
         float xPosOfTarget = flatTargetDistanceVect.magnitude;
-        float yPosOfFirePoint = yPosOfTarget;
 
         float gravity = Mathf.Abs(Physics.gravity.y);
         // Discriminant of the launch-angle equation: v⁴ − g(g·x² + 2·y·v²). When it is negative
         // the target is out of reach, Sqrt gives NaN, and the angles become NaN.
-        float sqrtValue = vHyperCubed - gravity * (gravity * xPosOfTarget * xPosOfTarget + 2f * yPosOfFirePoint * vSquared);
+        float sqrtValue = vHyperCubed - gravity * (gravity * xPosOfTarget * xPosOfTarget + 2f * yPosOfTarget * vSquared);
 
         float sqrtToAdd = Mathf.Sqrt(sqrtValue);
         float angleWithSqrtAdded = vSquared + sqrtToAdd;

@@ -43,7 +43,7 @@ public class Weapon : MonoBehaviour
     public float s;
     float v;
     float vSquared;
-    float vHyperCubed;
+    float vToTheFourth;
 
     Vector2 calculatedAngles;
     LineRenderer _lineRenderer;
@@ -73,7 +73,7 @@ public class Weapon : MonoBehaviour
             v = velocity;
             vSquared = v * v;
             // Fourth power of the launch speed, needed in the ballistic angle formula.
-            vHyperCubed = vSquared * vSquared; 
+            vToTheFourth = vSquared * vSquared; 
         }
     }
 
@@ -233,7 +233,7 @@ public class Weapon : MonoBehaviour
         float gravity = Mathf.Abs(Physics.gravity.y);
         // Discriminant of the launch-angle equation: v⁴ − g(g·x² + 2·y·v²). When it is negative
         // the target is out of reach, Sqrt gives NaN, and the angles become NaN.
-        float sqrtValue = vHyperCubed - gravity * (gravity * xPosOfTarget * xPosOfTarget + 2f * yPosOfTarget * vSquared);
+        float sqrtValue = vToTheFourth - gravity * (gravity * xPosOfTarget * xPosOfTarget + 2f * yPosOfTarget * vSquared);
 
         float sqrtToAdd = Mathf.Sqrt(sqrtValue);
         float angleWithSqrtAdded = vSquared + sqrtToAdd;

@@ -10,7 +10,9 @@ namespace EZCameraShake
     {
         static CameraShaker instance;
         public Vector3 restPosition;
-        List<float[]> shakes = new List<float[]>();
+        List<Shake> shakes = new List<Shake>();
+
+        class Shake { public float magnitude, roughness, fadeInTime, fadeOutTime, age, seed; }
 
         // The CameraShaker of the loaded scene.
         public static CameraShaker Instance
@@ -33,7 +35,7 @@ namespace EZCameraShake
 
         public void ShakeOnce(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
         {
-            shakes.Add(new[] { magnitude, roughness, fadeInTime, fadeOutTime, 0, Random.value * 100 });
+            shakes.Add(new Shake { magnitude = magnitude, roughness = roughness, fadeInTime = fadeInTime, fadeOutTime = fadeOutTime, seed = Random.value * 100 });
         }
 
         void Update()
@@ -41,12 +43,12 @@ namespace EZCameraShake
             Vector3 offset = Vector3.zero;
             for (int i = shakes.Count - 1; i >= 0; i--)
             {
-                float[] s = shakes[i];
-                s[4] += Time.deltaTime;
-                float fade = s[4] < s[2] ? s[4] / s[2] : 1 - (s[4] - s[2]) / s[3];
+                Shake s = shakes[i];
+                s.age += Time.deltaTime;
+                float fade = s.age < s.fadeInTime ? s.age / s.fadeInTime : 1 - (s.age - s.fadeInTime) / s.fadeOutTime;
                 if (fade <= 0) { shakes.RemoveAt(i); continue; }
-                float t = s[5] + s[4] * s[1] * 10;
-                offset += new Vector3(Mathf.PerlinNoise(t, 0) - 0.5f, Mathf.PerlinNoise(0, t) - 0.5f, Mathf.PerlinNoise(t, t) - 0.5f) * s[0] * fade;
+                float t = s.seed + s.age * s.roughness * 10;
+                offset += new Vector3(Mathf.PerlinNoise(t, 0) - 0.5f, Mathf.PerlinNoise(0, t) - 0.5f, Mathf.PerlinNoise(t, t) - 0.5f) * s.magnitude * fade;
             }
             transform.localPosition = restPosition + offset;
         }

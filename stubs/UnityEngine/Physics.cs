@@ -159,7 +159,7 @@ namespace UnityEngine
         // Gravity and forces, then motion; a body that comes to touch something stops there.
         internal static void Step()
         {
-            float dt = 0.02f;
+            float dt = Engine.frameTime;
             foreach (var rb in Engine.components.OfType<Rigidbody>().Where(r => r.gameObject.activeInHierarchy).ToArray())
             {
                 rb.velocity += gravity * dt + rb.force / rb.mass * dt;
